@@ -1,0 +1,62 @@
+using System.Runtime.InteropServices;
+
+namespace brameren.Payment
+{
+public class PaymentIOS : AbstractPayment
+{
+    const string LIBNAME = "__Internal";
+
+    [DllImport(LIBNAME)]
+    static extern void PaymentKit_initIOS();
+
+    [DllImport(LIBNAME)]
+    static extern void
+    PaymentKit_setEventListenerName(string name);
+
+    [DllImport(LIBNAME)]
+    static extern void
+    PaymentKit_requestProductDetails(string[] productIds, int length);
+
+    [DllImport(LIBNAME)]
+    static extern void
+    PaymentKit_startPayment(string productId);
+
+    [DllImport(LIBNAME)]
+    static extern void
+    PaymentKit_resumePayment();
+
+    [DllImport(LIBNAME)]
+    static extern void
+    PaymentKit_finishedPaymentTransaction(string orderId);
+
+    public void Init()
+    {
+        PaymentKit_initIOS();
+    }
+
+    public override void
+    SetEventListenerName(string name) {
+        PaymentKit_setEventListenerName(name);
+    }
+
+    public override void
+    RequestProductDetails(string[] productIds) {
+        PaymentKit_requestProductDetails(productIds, productIds.Length);
+    }
+
+    public override void
+    StartPayment(string productId) {
+        PaymentKit_startPayment(productId);
+    }
+
+    public override void
+    ResumePayment() {
+        PaymentKit_resumePayment();
+    }
+
+    public override void
+    FinishedPaymentTransaction(string orderId) {
+        PaymentKit_finishedPaymentTransaction(orderId);
+    }
+}
+}
