@@ -54,7 +54,7 @@ sendContainer(const char *method, const void *meta, unsigned metaSize,
               const void *contents, unsigned contentSize, unsigned count)
 {
     Header header = { strings, sizeof header, metaSize, contentSize, count, stringCount, { 0 } };
-    char *block = malloc(sizeof header + metaSize + (size_t)contentSize * count + 1);
+    char *block = malloc(sizeof header + metaSize + (size_t)contentSize * count);
     char address[32];
 
     memcpy(block, &header, sizeof header);
@@ -293,17 +293,18 @@ findUser(const char *token, GACCTError *error)
     return &users[userCount++];
 }
 
+/* records the order as verified: 1 the first time, 0 when it was verified before */
 static int
-wasVerified(const char *orderId)
+verifyOnce(const char *orderId)
 {
     for (int i = 0; i < verifiedCount; ++i) {
         if (strcmp(verifiedOrders[i], orderId) == 0) {
-            return 1;
+            return 0;
         }
     }
     verifiedOrders = realloc(verifiedOrders, (verifiedCount + 1) * sizeof *verifiedOrders);
     verifiedOrders[verifiedCount++] = strdup(orderId);
-    return 0;
+    return 1;
 }
 
 void
@@ -373,7 +374,7 @@ GACCT_sendVerify(const char *url, const char *token, const MetaPurchase *purchas
                 product = &products[j];
             }
         }
-        if (product && !wasVerified(purchases[i].orderId)) {
+        if (product && verifyOnce(purchases[i].orderId)) {
             verified[n++] = (Verify){ keep(purchases[i].orderId), keep(purchases[i].productId) };
             user->verified += product->price;
             meta.AdditionalPaidCoin += (int)product->price;
