@@ -27,10 +27,9 @@ public class PaymentObserver : MonoBehaviour
 				break;
 			case RuntimePlatform.Android:
 				var market      = new MarketImplementation();
-				var ap          = market.CreatePayment();
-				payment         = ap; 
+				payment         = market.CreatePayment();
 
-                gacct = market.CreateGacctClient(ap);
+                gacct = market.CreateGacctClient(payment);
 				break;
 		}
 		if (payment != null) {
@@ -99,9 +98,8 @@ public class PaymentObserver : MonoBehaviour
 		var container = new ProductContainer(getIntPtr(message));
 
         var data = new LogData();
-        int contentsLength = container.Length;
         for (int i = 0;
-             i < contentsLength;
+             i < container.Length;
              ++i) {
             var product = container[i];
             data["id_"                  + i] = product.id;
@@ -152,8 +150,7 @@ public class PaymentObserver : MonoBehaviour
 		var container = new PurchaseContainer(getIntPtr(message));
 
         var data     = new LogData();
-        int contentLength = container.Length;
-        for (int i = 0; i < contentLength; ++i) {
+        for (int i = 0; i < container.Length; ++i) {
             var purchase = container[i];
             data["order_id_"            + i] = purchase.orderId == null  ? string.Empty : purchase.orderId;
             data["product_id_"          + i] = purchase.productId == null ? string.Empty : purchase.productId;

@@ -36,9 +36,8 @@ public static class Client
         data["url"] = url;
         data["token"] = string.IsNullOrEmpty(token) ? string.Empty : "********";
         data["currency"] = currency;
-        int pricesLength = prices.Length;
         for (int i = 0;
-             i < pricesLength;
+             i < prices.Length;
              ++i) {
             data["price_" + i] = prices[i].ToString();
         }
@@ -55,9 +54,8 @@ public static class Client
         var data = new LogData();
         data["url"] = url;
         data["token"] = string.IsNullOrEmpty(token) ? string.Empty : "********";
-        int purchaseLength = purchase.Length;
         for (int i = 0;
-             i < purchaseLength;
+             i < purchase.Length;
              ++i) {
             var container = purchase[i];
             data["order_id_" + i] = container.orderId == null ? string.Empty : container.orderId;
@@ -65,9 +63,8 @@ public static class Client
             data["data_" + i] = container.data == null ? string.Empty : container.data;
             data["android_signature_" + i] = container.androidSignature == null ? string.Empty : container.androidSignature;
         }
-        int productsLength = products.Length;
         for (int i = 0;
-             i < productsLength;
+             i < products.Length;
              ++i) {
             var product = products[i];
             data["id_" + i] = product.id;
