@@ -57,11 +57,11 @@ public static class Client
         for (int i = 0;
              i < purchase.Length;
              ++i) {
-            var container = purchase[i];
-            data["order_id_" + i] = container.orderId == null ? string.Empty : container.orderId;
-            data["product_id_" + i] = container.productId == null ? string.Empty : container.productId;
-            data["data_" + i] = container.data == null ? string.Empty : container.data;
-            data["android_signature_" + i] = container.androidSignature == null ? string.Empty : container.androidSignature;
+            var content = purchase[i];
+            data["order_id_" + i] = content.orderId == null ? string.Empty : content.orderId;
+            data["product_id_" + i] = content.productId == null ? string.Empty : content.productId;
+            data["data_" + i] = content.data == null ? string.Empty : content.data;
+            data["android_signature_" + i] = content.androidSignature == null ? string.Empty : content.androidSignature;
         }
         for (int i = 0;
              i < products.Length;
