@@ -3,7 +3,7 @@ using brameren.Payment;
 
 namespace brameren.gacct
 {
-/// <seealso cref="brameren::gacct::Client" />
+/// <seealso cref="brameren.gacct.Client" />
 public class GacctAndroidClient : AbstractGacctClient
 {
     const string LIBNAME = "UnityPaymentKit";

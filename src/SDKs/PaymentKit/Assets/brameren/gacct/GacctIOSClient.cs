@@ -3,7 +3,7 @@ using brameren.Payment;
 
 namespace brameren.gacct
 {
-/// <seealso cref="brameren::gacct::Client" />
+/// <seealso cref="brameren.gacct.Client" />
 public class GacctIOSClient : AbstractGacctClient
 {
     const string LIBNAME = "__Internal";
